@@ -186,4 +186,52 @@ namespace BrainrotCards.Cards
         protected override CardInfoStat[] GetStats()
         { return new CardInfoStat[] { Stat(true, "Max stored dmg", "+100%"), Stat(false, "Attack speed", "-10%") }; }
     }
+
+    /// <summary>
+    /// Passive: Patches.OnDeath grows the holder's max ammo and max health on each death.
+    /// </summary>
+    public class FreeRealEstate : BrainrotCard
+    {
+        protected override string GetTitle() { return "Free Real Estate"; }
+        protected override string GetDescription() { return "It's free real estate. Every time you die you keep +1 max ammo and +5% max health."; }
+        protected override CardInfo.Rarity GetRarity() { return CardInfo.Rarity.Uncommon; }
+        protected override CardThemeColor.CardThemeColorType GetTheme() { return CardThemeColor.CardThemeColorType.NatureBrown; }
+        protected override CardInfoStat[] GetStats()
+        { return new CardInfoStat[] { Stat(true, "Ammo per death", "+1"), Stat(true, "Max HP per death", "+5%") }; }
+    }
+
+    /// <summary>
+    /// Passive: Damage.Modify puts the target in Inverted on each hit.
+    /// </summary>
+    public class Ligma : BrainrotCard
+    {
+        protected override string GetTitle() { return "Ligma"; }
+        protected override string GetDescription() { return "What's ligma? Every hit swaps the target's left and right for 1.5 seconds."; }
+        protected override CardInfo.Rarity GetRarity() { return CardInfo.Rarity.Uncommon; }
+        protected override CardThemeColor.CardThemeColorType GetTheme() { return CardThemeColor.CardThemeColorType.MagicPink; }
+        protected override CardInfoStat[] GetStats()
+        { return new CardInfoStat[] { Stat(true, "Reversed controls on hit", "1.5s") }; }
+    }
+
+    public class EmergencyMeeting : BrainrotCard
+    {
+        protected override string GetTitle() { return "Emergency Meeting"; }
+        protected override string GetDescription() { return "Red is sus. Dropping below 25% health calls a meeting once per round: everyone goes back to spawn and you heal 30%."; }
+        protected override CardInfo.Rarity GetRarity() { return CardInfo.Rarity.Rare; }
+        protected override CardThemeColor.CardThemeColorType GetTheme() { return CardThemeColor.CardThemeColorType.DestructiveRed; }
+        protected override Type EffectType => typeof(Effects.EmergencyMeetingEffect);
+        protected override CardInfoStat[] GetStats()
+        { return new CardInfoStat[] { Stat(true, "Meeting below", "25% HP"), Stat(true, "Heal on meeting", "+30%") }; }
+    }
+
+    public class SpeedrunAny : BrainrotCard
+    {
+        protected override string GetTitle() { return "Speedrun Any%"; }
+        protected override string GetDescription() { return "Reset if no WR pace. If you are still alive 30 seconds into a round, you die."; }
+        protected override CardInfo.Rarity GetRarity() { return CardInfo.Rarity.Common; }
+        protected override CardThemeColor.CardThemeColorType GetTheme() { return CardThemeColor.CardThemeColorType.TechWhite; }
+        protected override Type EffectType => typeof(Effects.SpeedrunEffect);
+        protected override CardInfoStat[] GetStats()
+        { return new CardInfoStat[] { Stat(false, "Die after", "30s") }; }
+    }
 }

@@ -16,7 +16,7 @@ namespace BrainrotCards.Core
         public static bool Bypass;
 
         /// <summary>Pure curse damage: full amount, no bullet.</summary>
-        public static void Raw(Player target, float amount, Player attacker)
+        public static void Raw(Player target, float amount, Player attacker = null)
         {
             // While Bypass is set, Modify returns at once, so curse damage is not rescaled by any
             // card. The finally block clears it even if the damage call throws.

@@ -138,4 +138,7 @@ namespace BrainrotCards.Core
             "EMOTIONAL DAMAGE", "skill issue", "ratio", "L + bozo", "touch grass", "cope", "who asked",
         };
     }
+
+    /// <summary>Sent as an int by Net.ApplyStatus; Status.Apply switches on it.</summary>
+    public enum StatusKind { Squash, JumpLock, Inverted, SunMark, Emotional, SpeedUp }
 }
