@@ -50,7 +50,8 @@ namespace UnityEngine
         public GameObject(string name)
         {
             this.name = name;
-            transform = AddComponent<Transform>();
+            transform = new Transform { gameObject = this, name = name };
+            components.Add(transform);
             Loop.Objects.Add(this);
         }
 
