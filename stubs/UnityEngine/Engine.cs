@@ -1,6 +1,7 @@
 // Plain stand-in for the engine's clock, keyboard and screen (UnityEngine), not the engine itself.
 // Loop sets the clock each frame; the host presses keys through Input.Press.
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -30,7 +31,7 @@ namespace UnityEngine
         }
     }
 
-    public enum ForceMode2D { Force, Impulse }
+    public enum ForceMode2D { Impulse }
 
     public static class Screen
     {
@@ -41,7 +42,7 @@ namespace UnityEngine
     /// <summary>The host's camera: a plain linear map of the map's box (-30..30, -5..25) to the screen.</summary>
     public class Camera : Behaviour
     {
-        public static Camera main => FindObjectsOfType<Camera>().Length > 0 ? FindObjectsOfType<Camera>()[0] : null;
+        public static Camera main => FindObjectsOfType<Camera>().FirstOrDefault();
 
         public Vector3 WorldToScreenPoint(Vector3 p)
             => new Vector3((p.x + 30f) / 60f * Screen.width, (p.y + 5f) / 30f * Screen.height, 0f);
