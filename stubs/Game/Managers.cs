@@ -98,7 +98,8 @@ public class GameFlow : MonoBehaviour, IGameModeHandler
             p.data.dead = false;
             p.data.health = p.data.maxHealth;
             p.data.isPlaying = true;
-            p.data.weaponHandler.gun.GetComponent<GunAmmo>().loaded = p.data.weaponHandler.gun.GetComponent<GunAmmo>().maxAmmo;
+            GunAmmo ammo = p.data.weaponHandler.gun.GetComponent<GunAmmo>();
+            ammo.loaded = ammo.maxAmmo;
         }
         pointOn = true;
         nextPointAt = float.MaxValue;

@@ -196,11 +196,16 @@ namespace UnityEngine
             List<MonoBehaviour> live = Objects.ToArray().SelectMany(g => g.components).OfType<MonoBehaviour>().ToList();
             foreach (MonoBehaviour m in live)
                 if (!m.started && m.isActiveAndEnabled) { m.started = true; Send(m, "Start"); }
-            foreach (string message in new[] { "FixedUpdate", "Update", null, "LateUpdate" })
-            {
-                if (message == null) RunRoutines();
-                else foreach (MonoBehaviour m in live) if (m.started && m.isActiveAndEnabled) Send(m, message);
-            }
+            Send(live, "FixedUpdate");
+            Send(live, "Update");
+            RunRoutines();
+            Send(live, "LateUpdate");
+        }
+
+        private static void Send(List<MonoBehaviour> live, string message)
+        {
+            foreach (MonoBehaviour m in live)
+                if (m.started && m.isActiveAndEnabled) Send(m, message);
         }
 
         private static void RunRoutines()
