@@ -1,6 +1,6 @@
 // Plain stand-in for the engine's drawing classes (UnityEngine), not the engine itself: they hold
 // their values and draw nothing. The console is the screen: a TextMesh prints its text when set,
-// and Loop.Visible lists the canvases, texts, sprites and lines that are showing.
+// and Loop.Visible lists the canvases, images, texts, sprites and lines that are showing.
 using System;
 
 namespace UnityEngine

@@ -221,10 +221,11 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>What the screen shows now: each visible drawing component with its name and position.</summary>
+        /// <summary>What the screen shows now: each visible drawing component with its name and position, and its scale when not 1; nothing under a disabled canvas.</summary>
         public static IEnumerable<string> Visible()
             => Objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components)
-                .Where(c => c.Shown != null && (!(c is Behaviour b) || b.enabled))
-                .Select(c => $"{c.GetType().Name} '{c.name}' at {c.transform.position}: {c.Shown}");
+                .Where(c => c.Shown != null && (!(c is Behaviour b) || b.enabled) && (!(c.GetComponentInParent<Canvas>() is Canvas k) || k.enabled))
+                .Select(c => $"{c.GetType().Name} '{c.name}' at {c.transform.position}: {c.Shown}"
+                    + ((c.transform.localScale - Vector3.one).sqrMagnitude > 0f ? $", scale {c.transform.localScale}" : ""));
     }
 }

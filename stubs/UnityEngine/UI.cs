@@ -23,6 +23,7 @@ namespace UnityEngine.UI
         public Color color = Color.white;
         public bool raycastTarget = true;
         public RectTransform rectTransform => GetComponent<RectTransform>() ?? gameObject.AddComponent<RectTransform>();
+        internal override string Shown => GetComponent<RectTransform>() is RectTransform r ? $"image {color} at {r.anchoredPosition}, size {r.sizeDelta}" : $"image {color}";
     }
 
     public class Button : Behaviour
