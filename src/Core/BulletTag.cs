@@ -5,7 +5,7 @@ namespace BrainrotCards.Core
     /// Stamped on bullets.
     ///   initialReflects - number of wall reflects this bullet was allowed when it left
     ///                     the barrel.
-    ///   bonus           - flat damage added on hit.
+    ///   bonus           - extra damage on hit as a fraction, 1 doubling it.
     public class BulletTag : MonoBehaviour
     {
         public int initialReflects;

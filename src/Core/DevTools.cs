@@ -45,11 +45,15 @@ namespace BrainrotCards.Core
             try
             {
                 if (!File.Exists(CommandFile)) return;
-                lines = File.ReadAllLines(CommandFile);
-                if (lines.Length == 0) return;
-                // The file is emptied after it is read, so each batch of lines runs once. An empty
-                // file returns early without being rewritten.
-                File.WriteAllText(CommandFile, "");
+                // The file is read and emptied through one handle that shares it with no one, so
+                // each batch of lines runs once and a line written in between is not erased. An
+                // empty file returns early without being rewritten.
+                using (var fs = new FileStream(CommandFile, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+                {
+                    if (fs.Length == 0) return;
+                    lines = new StreamReader(fs).ReadToEnd().Split('\n');
+                    fs.SetLength(0);
+                }
             }
             catch (System.Exception) { return; }
             foreach (var l in lines)
