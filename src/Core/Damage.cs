@@ -55,7 +55,7 @@ namespace BrainrotCards.Core
                 float dist = Vector2.Distance(attacker.transform.position, target.transform.position);
 
                 // Gigachad: take -20% damage from close range.
-                if (targetHolder.Has("Gigachad") && dist < 6f) m *= 0.8f;
+                if (targetHolder.Has("Gigachad") && dist < CloseRange) m *= 0.8f;
 
                 var s = attacker.GetComponent<Status>();
                 if (s != null) m *= s.OutgoingDamageMult;
@@ -69,7 +69,7 @@ namespace BrainrotCards.Core
                     if (a.Has("Mitochondria"))  m *= 1f + bt.bonus;
                 }
 
-                bool close = dist < 6f;
+                bool close = dist < CloseRange;
                 if (a.Has("GatorBite") && close) m *= 1.5f;
 
                 var ts = target.GetComponent<Status>();
