@@ -14,7 +14,7 @@ namespace BrainrotCards.Cards
         protected override string GetDescription() { return "Every round is a new headline. Coin flip: +100% damage and +50% speed, OR you blow up at the start."; }
         protected override CardInfo.Rarity GetRarity() { return CardInfo.Rarity.Rare; }
         protected override CardThemeColor.CardThemeColorType GetTheme() { return CardThemeColor.CardThemeColorType.DestructiveRed; }
-        protected override string[] Tags => new string[] { "Florida" };
+        protected override string[] Tags => new string[] { CardTags.Florida };
         protected override Type EffectType => typeof(Effects.FloridaManEffect);
         protected override CardInfoStat[] GetStats()
         { return new CardInfoStat[] { Stat(true, "+100% dmg, +50% speed", "Heads"), Stat(false, "Explode", "Tails") }; }
@@ -26,7 +26,7 @@ namespace BrainrotCards.Cards
         protected override string GetDescription() { return "Close-range hits bite 50% harder and death-roll the target: no jumping for 1.5 seconds."; }
         protected override CardInfo.Rarity GetRarity() { return CardInfo.Rarity.Uncommon; }
         protected override CardThemeColor.CardThemeColorType GetTheme() { return CardThemeColor.CardThemeColorType.NatureBrown; }
-        protected override string[] Tags => new string[] { "Florida" };
+        protected override string[] Tags => new string[] { CardTags.Florida };
         /// <summary>
         /// Setup values go on the card's template objects and are applied when the card is taken.
         /// Most act as multipliers on the taker's stats, while ammo and jumps are added.
@@ -46,7 +46,7 @@ namespace BrainrotCards.Cards
         protected override string GetDescription() { return "Every 8 seconds a gust of wind shoves every player and every bullet the same way. Including you."; }
         protected override CardInfo.Rarity GetRarity() { return CardInfo.Rarity.Rare; }
         protected override CardThemeColor.CardThemeColorType GetTheme() { return CardThemeColor.CardThemeColorType.ColdBlue; }
-        protected override string[] Tags => new string[] { "Florida" };
+        protected override string[] Tags => new string[] { CardTags.Florida };
         protected override Type EffectType => typeof(Effects.HurricaneEffect);
         protected override CardInfoStat[] GetStats()
         { return new CardInfoStat[] { Stat(true, "Wind gust every", "8s"), Stat(false, "Hits you too", "Yes") }; }
@@ -58,7 +58,7 @@ namespace BrainrotCards.Cards
         protected override string GetDescription() { return "Don't ask. Your aim gets shaky, and getting hit makes you even faster for 3 seconds (stacks)."; }
         protected override CardInfo.Rarity GetRarity() { return CardInfo.Rarity.Uncommon; }
         protected override CardThemeColor.CardThemeColorType GetTheme() { return CardThemeColor.CardThemeColorType.MagicPink; }
-        protected override string[] Tags => new string[] { "Florida" };
+        protected override string[] Tags => new string[] { CardTags.Florida };
         protected override Type EffectType => typeof(Effects.BathSaltsEffect);
         protected override void Setup(CardInfo c, Gun gun, ApplyCardStats s, CharacterStatModifiers st, Block b)
         {
@@ -87,7 +87,7 @@ namespace BrainrotCards.Cards
         protected override string GetDescription() { return "Each round starts with 2 seconds in the deli line: nobody can hurt you, but you can't shoot either."; }
         protected override CardInfo.Rarity GetRarity() { return CardInfo.Rarity.Common; }
         protected override CardThemeColor.CardThemeColorType GetTheme() { return CardThemeColor.CardThemeColorType.PoisonGreen; }
-        protected override string[] Tags => new string[] { "Florida" };
+        protected override string[] Tags => new string[] { CardTags.Florida };
         protected override Type EffectType => typeof(Effects.PublixSubEffect);
         protected override void Setup(CardInfo c, Gun gun, ApplyCardStats s, CharacterStatModifiers st, Block b)
         {
@@ -106,7 +106,7 @@ namespace BrainrotCards.Cards
         protected override string GetDescription() { return "Rocking chair mode: while you stand still you take 30% less damage."; }
         protected override CardInfo.Rarity GetRarity() { return CardInfo.Rarity.Common; }
         protected override CardThemeColor.CardThemeColorType GetTheme() { return CardThemeColor.CardThemeColorType.NatureBrown; }
-        protected override string[] Tags => new string[] { "Florida" };
+        protected override string[] Tags => new string[] { CardTags.Florida };
         protected override void Setup(CardInfo c, Gun gun, ApplyCardStats s, CharacterStatModifiers st, Block b)
         {
             // 2 × health is the +100% shown.
@@ -127,7 +127,7 @@ namespace BrainrotCards.Cards
         protected override string GetDescription() { return "Your hits leave the target burnt red for 3 seconds. Hitting a burnt target does 60% more damage."; }
         protected override CardInfo.Rarity GetRarity() { return CardInfo.Rarity.Uncommon; }
         protected override CardThemeColor.CardThemeColorType GetTheme() { return CardThemeColor.CardThemeColorType.FirepowerYellow; }
-        protected override string[] Tags => new string[] { "Florida" };
+        protected override string[] Tags => new string[] { CardTags.Florida };
         protected override CardInfoStat[] GetStats()
         { return new CardInfoStat[] { Stat(true, "Dmg on burnt", "+60%"), Stat(false, "Dmg on others", "-10%") }; }
     }

@@ -40,7 +40,7 @@ namespace BrainrotCards.Cards
         protected override string GetTitle() { return "Team Ohio"; }
         protected override string GetDescription() { return "Dale's squad. +25% damage against anyone holding a Florida card. Every enemy gets a Brainrot curse."; }
         protected override CardThemeColor.CardThemeColorType GetTheme() { return CardThemeColor.CardThemeColorType.DestructiveRed; }
-        protected override string[] Tags => new string[] { "Ohio" };
+        protected override string[] Tags => new string[] { CardTags.Ohio };
         protected override CardInfoStat[] GetStats()
         { return new CardInfoStat[] { Stat(true, "Dmg vs Florida", "+25%"), Stat(true, "Curse enemies", "Yes") }; }
     }
@@ -49,7 +49,7 @@ namespace BrainrotCards.Cards
         protected override string GetTitle() { return "Team Florida"; }
         protected override string GetDescription() { return "Gator gang. +25% damage against anyone holding an Ohio card. Every enemy gets a Brainrot curse."; }
         protected override CardThemeColor.CardThemeColorType GetTheme() { return CardThemeColor.CardThemeColorType.ColdBlue; }
-        protected override string[] Tags => new string[] { "Florida" };
+        protected override string[] Tags => new string[] { CardTags.Florida };
         protected override CardInfoStat[] GetStats()
         { return new CardInfoStat[] { Stat(true, "Dmg vs Ohio", "+25%"), Stat(true, "Curse enemies", "Yes") }; }
     }

@@ -77,8 +77,8 @@ namespace BrainrotCards.Core
                 // hit on an unmarked target is 0.9, and hits inside the 3 s mark are 1.6.
                 if (a.Has("Sunburn")) m *= ts != null && ts.SunMarked ? 1.6f : 0.9f;
 
-                if (a.Has("TeamOhio") && targetHolder.HasAny("Florida")) m *= 1.25f;
-                if (a.Has("TeamFlorida") && targetHolder.HasAny("Ohio")) m *= 1.25f;
+                if (a.Has("TeamOhio") && targetHolder.HasAny(CardTags.Florida)) m *= 1.25f;
+                if (a.Has("TeamFlorida") && targetHolder.HasAny(CardTags.Ohio)) m *= 1.25f;
                 if (a.Has("LeeroyJenkins") && Fight.Elapsed < 3f) m *= 1.6f;
                 if (a.Has("FloridaMan") && FloridaManEffect.GoodRoll(attacker)) m *= 2f;
 
