@@ -77,7 +77,7 @@ namespace BrainrotCards.Core
                 case "give":
                     // The name is matched against cardName ignoring case, and the first match in
                     // name order wins.
-                    var ci = System.Linq.Enumerable.FirstOrDefault(Ours(), c => string.Equals(c.cardName, parts[2], System.StringComparison.OrdinalIgnoreCase));
+                    var ci = Ours().FirstOrDefault(c => string.Equals(c.cardName, parts[2], System.StringComparison.OrdinalIgnoreCase));
                     if (ci == null) { Log("no card named " + parts[2]); return; }
                     // The index is a position in PlayerManager.players, not a playerID.
                     var gp = players[int.Parse(parts[1])];
@@ -88,7 +88,7 @@ namespace BrainrotCards.Core
                     // The format is "hit FROM TO [AMOUNT]", with AMOUNT defaulting to 20. The
                     // invariant culture makes "12.5" parse the same on every locale.
                     var hv = (parts.Length > 2 ? parts[2] : "").Split(' ');
-                    float amt = hv.Length > 1 ? float.Parse(hv[1], System.Globalization.CultureInfo.InvariantCulture) : 20f;
+                    float amt = hv.Length > 1 ? float.Parse(hv[1], CultureInfo.InvariantCulture) : 20f;
                     Hit(int.Parse(parts[1]), int.Parse(hv[0]), amt);
                     break;
                 case "tp":
@@ -199,7 +199,7 @@ namespace BrainrotCards.Core
 
         static List<CardInfo> Ours()
         {
-            return UnboundLib.Utils.CardManager.cards.Values.Select(c => c.cardInfo)
+            return CardManager.cards.Values.Select(c => c.cardInfo)
                 .Where(c => c != null && c.GetComponent<BrainrotCard>() != null)
                 .OrderBy(c => c.cardName).ToList();
         }
@@ -231,7 +231,7 @@ namespace BrainrotCards.Core
             Log($"test hit {attacker.playerID}->{target.playerID}: health {hp:0.0} -> {target.data.health:0.0}");
         }
 
-        static System.Collections.IEnumerator Hover(Player p, float secs)
+        static IEnumerator Hover(Player p, float secs)
         {
             var pos = p.transform.position;
             float end = Time.time + secs;

@@ -32,7 +32,7 @@ namespace BrainrotCards.Core
                 if (viewID == -1 && colliderID != -1 && __instance.ownPlayer != null && Holder.Of(__instance.ownPlayer).Has("LakeErieFire"))
                     Effects.Puddle.Spawn(hitPoint, __instance.ownPlayer);
             }
-            catch (System.Exception e)
+            catch (Exception e)
             {
                 BrainrotPlugin.Log.LogError(e);
             }
@@ -72,7 +72,7 @@ namespace BrainrotCards.Core
         {
             if (!wasAlive)
                 return;
-            DevTools.Log("death: player " + hh.GetComponent<CharacterData>().player.playerID.ToString());
+            DevTools.Log("death: player " + hh.GetComponent<CharacterData>().player.playerID);
             try
             {
                 CharacterData data = hh.GetComponent<CharacterData>();
@@ -80,7 +80,7 @@ namespace BrainrotCards.Core
 
                 // Free Real Estate: the dead player's max ammo and max health grow
                 // with each copy held.
-                int frt = Core.Holder.Of(deadPlayer).Count("FreeRealEstate");
+                int frt = Holder.Of(deadPlayer).Count("FreeRealEstate");
                 if (frt > 0)
                 {
                     GunAmmo gunAmmo = data.weaponHandler.gun.GetComponentInChildren<GunAmmo>();
@@ -93,7 +93,7 @@ namespace BrainrotCards.Core
 
                 Player killer = data.lastSourceOfDamage;
                 if (killer != null && killer != deadPlayer
-                    && !killer.data.dead && Core.Holder.Of(killer).Has("VineBoom")
+                    && !killer.data.dead && Holder.Of(killer).Has("VineBoom")
                     && killer.data.view.IsMine)
                 {
                     Net.Shove(killer.transform.position, radius: 10f, force: 3500f, sourceID: killer.playerID,
@@ -144,7 +144,7 @@ namespace BrainrotCards.Core
         private static bool AttackPrefix(Gun __instance, ref bool __result)
         {
             Player owner = __instance.player != null ? __instance.player : __instance.GetComponentInParent<Player>();
-            if (owner != null && BrainrotCards.Effects.PublixSubEffect.InDeliLine(owner))
+            if (owner != null && Effects.PublixSubEffect.InDeliLine(owner))
             {
                 __result = false;
                 return false;
@@ -168,7 +168,7 @@ namespace BrainrotCards.Core
             {
                 return Damage.Modify(__instance, damagingPlayer, Patches.CurrentBullet, ref damage);
             }
-            catch (System.Exception e)
+            catch (Exception e)
             {
                 BrainrotPlugin.Log.LogError(e);
                 return true;

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using BrainrotCards.Effects;
 using HarmonyLib;
 using UnboundLib;
@@ -140,8 +141,7 @@ namespace BrainrotCards.Core
         }
 
         /// id -> last fight it was cast in. A second cast in the same fight does nothing.
-        private static readonly System.Collections.Generic.Dictionary<int, int> meetingFight
-            = new System.Collections.Generic.Dictionary<int, int>();
+        private static readonly Dictionary<int, int> meetingFight = new Dictionary<int, int>();
     }
 
     public static class Players

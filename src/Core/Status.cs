@@ -108,8 +108,7 @@ namespace BrainrotCards.Core
             if (Squashed)
             {
                 Vector3 s = transform.localScale;
-                float sign = Mathf.Abs(s.x);
-                transform.localScale = new Vector3(s.x, sign * 0.5f, s.z);
+                transform.localScale = new Vector3(s.x, Mathf.Abs(s.x) * 0.5f, s.z);
                 squashedVisual = true;
             }
             else if (squashedVisual)

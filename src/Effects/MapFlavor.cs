@@ -256,7 +256,7 @@ namespace BrainrotCards.Effects
         /// </summary>
         public static bool InDeliLine(Player p)
         {
-            return Fight.Active && Fight.Elapsed < PublixSubEffect.Seconds && Holder.Of(p).Has("PublixSub");
+            return Fight.Active && Fight.Elapsed < Seconds && Holder.Of(p).Has("PublixSub");
         }
 
         protected override void OnFightStart()
@@ -300,7 +300,7 @@ namespace BrainrotCards.Effects
         /// <summary>
         /// Found by reflection; this can be null, and the invoke below is then skipped.
         /// </summary>
-        private static readonly System.Reflection.MethodInfo configure =
+        private static readonly MethodInfo configure =
             HarmonyLib.AccessTools.Method(typeof(CharacterStatModifiers), "ConfigureMassAndSize");
 
         protected override void Awake()
@@ -432,7 +432,7 @@ namespace BrainrotCards.Effects
             base.OnDestroy();
             data.block.BlockProjectileAction -= OnBlocked;
         }
-        private void OnBlocked(UnityEngine.GameObject projectile, Vector3 forward, Vector3 hitPos)
+        private void OnBlocked(GameObject projectile, Vector3 forward, Vector3 hitPos)
         {
             DevTools.Log($"rickroll: player {player.playerID} blocked a projectile (mine={IsMine})");
             // Only the blocker's client deals the reflected damage. Own bullets and dead shooters
@@ -480,7 +480,7 @@ namespace BrainrotCards.Effects
             gun.ShootPojectileAction -= OnShoot;
         }
         protected override void OnFightStart() { lastShot = Time.time; }
-        private void OnShoot(UnityEngine.GameObject bullet)
+        private void OnShoot(GameObject bullet)
         {
             // one multishot burst = one charge event
             if (chargeFrame != Time.frameCount)
@@ -547,7 +547,7 @@ namespace BrainrotCards.Effects
     // Attaches a BulletTag to a bullet once, remembering its initial reflect count.
     public static class BulletTagger
     {
-        public static BulletTag Tag(UnityEngine.GameObject bullet)
+        public static BulletTag Tag(GameObject bullet)
         {
             BulletTag tag = bullet.GetComponent<BulletTag>();
             // An existing tag is returned, so initialReflects keeps the count taken at the first
@@ -572,7 +572,7 @@ namespace BrainrotCards.Effects
             base.OnDestroy();
             gun.ShootPojectileAction -= OnShoot;
         }
-        private void OnShoot(UnityEngine.GameObject bullet)
+        private void OnShoot(GameObject bullet)
         {
             BulletTagger.Tag(bullet);
         }
@@ -733,9 +733,8 @@ namespace BrainrotCards.Effects
         private static readonly string[] Lines = { "next year bro", "we're so back", "trust the process", "it's our year (it's not)" };
         protected override void OnFightStart()
         {
-            int lost;
             // With no entry, lost stays 0 and no popup is shown.
-            Fight.RoundsLost.TryGetValue(player.playerID, out lost);
+            Fight.RoundsLost.TryGetValue(player.playerID, out int lost);
             // The line index wraps with the modulo, so more losses than lines cycle back to the
             // start.
             if (lost > 0) Popup.Show(player, $"Brady: \"{Lines[lost % Lines.Length]}\" (+{12 * lost}%)",
