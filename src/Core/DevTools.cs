@@ -157,10 +157,10 @@ namespace BrainrotCards.Core
                     {
                         // Hold the player in place for N seconds.
                         var hov = parts[2].Split(' ');
-                        var hp = players[int.Parse(parts[1])];
+                        var player = players[int.Parse(parts[1])];
                         float secs = float.Parse(hov[0], CultureInfo.InvariantCulture);
-                        StartCoroutine(Hover(hp, secs));
-                        Log($"hover player {hp.playerID} for {secs}s");
+                        StartCoroutine(Hover(player, secs));
+                        Log($"hover player {player.playerID} for {secs}s");
                         break;
                     }
                 case "clear":

@@ -80,13 +80,13 @@ namespace BrainrotCards.Core
 
                 // Free Real Estate: the dead player's max ammo and max health grow
                 // with each copy held.
-                int frt = Holder.Of(deadPlayer).Count("FreeRealEstate");
-                if (frt > 0)
+                int copies = Holder.Of(deadPlayer).Count("FreeRealEstate");
+                if (copies > 0)
                 {
                     GunAmmo gunAmmo = data.weaponHandler.gun.GetComponentInChildren<GunAmmo>();
                     if (gunAmmo != null)
-                        gunAmmo.maxAmmo = Mathf.Clamp(gunAmmo.maxAmmo + frt, 1, 90);
-                    data.maxHealth *= Mathf.Pow(1.05f, frt);
+                        gunAmmo.maxAmmo = Mathf.Clamp(gunAmmo.maxAmmo + copies, 1, 90);
+                    data.maxHealth *= Mathf.Pow(1.05f, copies);
 
                     Popup.Show(deadPlayer, "it's free real estate", new Color(0.8f, 0.7f, 0.4f), 2f);
                 }
