@@ -51,7 +51,7 @@ namespace BrainrotCards.Effects
         }
     }
 
-    // Nostalgia/memes: a periodic one-second freeze.
+    // Windows XP: a periodic one-second freeze.
     public class WindowsXPEffect : CardEffect
     {
         private float next;
@@ -69,7 +69,7 @@ namespace BrainrotCards.Effects
         }
     }
 
-    // Lag: every few seconds, warp back to where you were a second ago. Trigger: timer.
+    // Lag: every few seconds, warp back to where you were a second ago.
     public class LagSpikeEffect : CardEffect
     {
         private readonly Queue<(float, Vector2)> history = new Queue<(float, Vector2)>();
@@ -107,7 +107,7 @@ namespace BrainrotCards.Effects
         }
     }
 
-    // Airborne too long: burn damage every second. Trigger: airtime.
+    // Airborne too long: burn damage every second.
     public class TouchGrassEffect : CardEffect
     {
         private float nextTick;
@@ -187,7 +187,6 @@ namespace BrainrotCards.Effects
     }
 
     // Hurricane season: periodic gust blowing every local player and every bullet the same way.
-    // Trigger: timer.
     public class HurricaneEffect : CardEffect
     {
         private float nextGust;
@@ -225,7 +224,6 @@ namespace BrainrotCards.Effects
         }
     }
 
-    // Jokes / memes
     public class BathSaltsEffect : CardEffect
     {
         protected override void Awake()
@@ -337,7 +335,7 @@ namespace BrainrotCards.Effects
         }
     }
 
-    // Doge: mid-air jumps shove nearby players. Trigger: jump.
+    // Doge: mid-air jumps shove nearby players.
     public class DogeEffect : CardEffect
     {
         private static readonly string[] Lines = { "wow", "much jump", "very air", "such shove", "so doge" };
@@ -361,7 +359,7 @@ namespace BrainrotCards.Effects
     }
 
     // Sigma Grindset: +damage that builds with time since your last block.
-    // Trigger: block — resets the timer.
+    // A block resets the timer.
     public class SigmaEffect : CardEffect
     {
         private float lastBlock;
@@ -463,7 +461,6 @@ namespace BrainrotCards.Effects
     }
 
     // Mitochondria: time since the last shot charges a bonus tagged onto each bullet.
-    // Trigger: shoot.
     public class MitochondriaEffect : CardEffect
     {
         private float lastShot;
